@@ -1,0 +1,23 @@
+using UnityEngine;
+using Photon;
+
+public class Crocodile : Trap
+{
+    private GameObject crocodileSwingPrefab;
+
+    protected override void Start()
+    {
+        triggerAfterRoomSwitch = true;
+        crocodileSwingPrefab = TrapSingleton.Instance.crocodileSwingPrefab;
+    }
+
+    protected override void Trigger()
+    {
+        // Spawns the swing for all clients, then asks every client to run NetworkDestroy with this
+        // trap's view ID.
+        PhotonNetwork.Instantiate(crocodileSwingPrefab.name, transform.localPosition, transform.rotation, 0);
+
+        PhotonView view = photonView;
+        view.RPC("NetworkDestroy", PhotonTargets.All, view.viewID);
+    }
+}
