@@ -1,6 +1,5 @@
 using UnityEngine;
 using Photon;
-using Completed;
 
 public class BananaPeel : Trap
 {
@@ -9,6 +8,7 @@ public class BananaPeel : Trap
 
     protected override void Start()
     {
+        triggerAfterRoomSwitch = true;
         cameraView = TrapSingleton.Instance.deathCamera;
         showExplosion = TrapSingleton.Instance.explosionParticals;
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Photon;
-using Completed;
 
 /// <summary>
 /// Needs a parent object, which is destroyed on player contact.

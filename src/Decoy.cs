@@ -7,6 +7,7 @@ public class Decoy : Trap {
 
     protected override void Start()
     {
+        triggerAfterRoomSwitch = true;
         //create two variables for the prefabs for the used traps
         cameraView = TrapSingleton.Instance.deathCamera;
         showExplosion = TrapSingleton.Instance.explosionParticals;

@@ -8,6 +8,7 @@ public class Fist : Trap{
 
     protected override void Start()
     {
+        triggerAfterRoomSwitch = true;
         cameraView = TrapSingleton.Instance.deathCamera;
         //gets the prefab of the fist
         fistPrefab = TrapSingleton.Instance.fistPrefab;

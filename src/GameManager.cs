@@ -92,18 +92,16 @@ public class GameManager : Photon.PunBehaviour
                             crateList.Add(crate);
                         }
                         player.transform.FindChild("Minimap_object").GetComponent<SpriteRenderer>().sprite = player1_sprite;
-                        // The int Range excludes its maximum and starts at 1, so the first crate
-                        // found never holds the detonator. With 5 crates, index is 1 to 4.
-                        int index = UnityEngine.Random.Range(1, crateList.Count);
+                        // The int Range excludes its maximum, so with 5 crates index is 0 to 4.
+                        int index = UnityEngine.Random.Range(0, crateList.Count);
                         crateList[index].GetComponent<randomPickupCreate>().currentEffect = randomPickupCreate.crateEffect.detonator;
                         crateList.RemoveAt(index);
 
                         for (int i = 0; i <= 1; i++)
                         {
                             // Each pick is removed from the list, so two different crates get
-                            // inverted controls. The upper bound of Count - 1 leaves the last
-                            // crate out.
-                            index = UnityEngine.Random.Range(0, crateList.Count - 1);
+                            // inverted controls.
+                            index = UnityEngine.Random.Range(0, crateList.Count);
                             crateList[index].GetComponent<randomPickupCreate>().currentEffect = randomPickupCreate.crateEffect.invertedControls;
                             crateList.RemoveAt(index);
                         }

@@ -7,6 +7,7 @@ public class Geyser : Trap{
   public bool triggered;
     
     protected override void Start (){
+        triggerAfterRoomSwitch = true;
         //gets the prefab of the geyser
         geyserPrefab = TrapSingleton.Instance.geyserPrefab;
     }

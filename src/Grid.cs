@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs in the editor too, pinning the object's height to trapHeight every frame.
+/// Runs in the editor too, snapping the object to the grid and pinning its height to trapHeight
+/// every frame.
 /// </summary>
 [ExecuteInEditMode]
 public class Grid : MonoBehaviour {
@@ -24,6 +25,6 @@ public class Grid : MonoBehaviour {
 	x = Mathf.Round(transform.position.x / cell_size) * cell_size;
     z = Mathf.Round(transform.position.z / cell_size) * cell_size;
 
-        transform.position = new Vector3(transform.position.x,trapHeight,transform.position.z);
+        transform.position = new Vector3(x,trapHeight,z);
     }
 }

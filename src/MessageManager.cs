@@ -2,7 +2,6 @@ using UnityEngine;
 using Photon;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Completed;
 
 public class MessageManager : Photon.MonoBehaviour {
 	public RectTransform MessagePanel; // the Grid GameObject, which has the GridLayoutGroup component
@@ -13,8 +12,7 @@ public class MessageManager : Photon.MonoBehaviour {
 	List<GameObject> MessageItems;
 
 	/// <summary>
-	/// The panel is cleared on a fixed five second cycle, so a message stays anywhere from zero to
-	/// five seconds depending on when it arrived.
+	/// The panel is cleared textDuration seconds after the last message arrived.
 	/// </summary>
 	float timeRemaining;
 	float textDuration;
@@ -50,6 +48,7 @@ public class MessageManager : Photon.MonoBehaviour {
 		textPrefab.GetComponent<Text> ().fontSize = size;
 		// Only one message is shown at a time.
 		ClearList ();
+		timeRemaining = textDuration;
 		GameObject message = Instantiate (textPrefab);
 		createMesssage (msg, message);
 	}

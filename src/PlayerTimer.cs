@@ -68,6 +68,7 @@ public class PlayerTimer : Photon.MonoBehaviour
                 if (invertedRuntime >= invertedDuration)
                 {
                     invertedControls = false;
+                    invertedRuntime = 0;
                     setInvertedControls(invertedControls);
                 }
             }

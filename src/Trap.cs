@@ -24,4 +24,13 @@ public abstract class Trap : PunBehaviour
             }
         }
     }
+
+    /// <summary>
+    /// Sent to all clients; each removes the object of that view on its own screen.
+    /// </summary>
+    [PunRPC]
+    public void NetworkDestroy(int viewID)
+    {
+        Destroy(PhotonView.Find(viewID).gameObject);
+    }
 }

@@ -49,10 +49,11 @@ public class musicControl : MonoBehaviour
     {
         foreach (var i in musicNumbers)
         {
-            // Only assigns the clip and never starts playback; the last matching name wins.
+            // If names repeat, the last match is the one left playing.
             if (i.name == audioName)
             {
                 music.clip = i;
+                music.Play();
             }
         }
     }
