@@ -33,10 +33,10 @@ public static class Program
         Stopwatch clock = Stopwatch.StartNew();
         for (long frame = 1; !Host.QuitRequested; frame++)
         {
-            while (Time.time >= waitUntil && !Host.QuitRequested && commands.TryTake(out string line)) Run(line);
             Host.Step();
             long ahead = frame * 20 - clock.ElapsedMilliseconds;
             if (ahead > 0) Thread.Sleep((int)ahead);
+            while (Time.time >= waitUntil && !Host.QuitRequested && commands.TryTake(out string line)) Run(line);
         }
     }
 

@@ -61,7 +61,7 @@ public static class Scenes
 
     static GameObject Player(string name)
     {
-        GameObject p = new GameObject(name, typeof(PhotonView)) { tag = "Player" };
+        GameObject p = new GameObject(name, typeof(PhotonView), typeof(PlayerManager)) { tag = "Player" };
         ThirdPersonUserControl control = p.AddComponent<ThirdPersonUserControl>();
         control.enabled = false;
         control.initialMoveSpeed = 3;

@@ -65,15 +65,15 @@ static class Game
 
     public static void Frames(int n) { for (int i = 0; i < n; i++) Host.Step(); }
 
-    /// <summary>Runs frames until the condition holds or the time is up; a frame takes at least 2 ms so the network keeps up.</summary>
+    /// <summary>Runs frames at 50 a second, as the example does, until the condition holds or the time is up.</summary>
     public static bool Run(Func<bool> condition, double seconds)
     {
         Stopwatch clock = Stopwatch.StartNew();
-        while (!condition())
+        for (int frame = 1; !condition(); frame++)
         {
             if (clock.Elapsed.TotalSeconds > seconds) return false;
             Host.Step();
-            Thread.Sleep(2);
+            Thread.Sleep((int)Math.Max(0, frame * 20 - clock.ElapsedMilliseconds));
         }
         return true;
     }
@@ -87,16 +87,32 @@ static class Game
     public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
     public static GameObject Me { get { return GameManager.Instance.player; } }
 
-    /// <summary>This player makes the room and is its master; the peer joins it; both wait for GO.</summary>
-    public static Peer Match(string room, string peerName = "Bob")
+    public static string Message { get { return GameObject.Find("Messages").GetComponentsInChildren<Text>().Select(t => t.text).FirstOrDefault() ?? ""; } }
+    public static GameObject Clone(string name) { return GameObject.Find(name + "(Clone)"); }
+    public static void Teleport(Vector3 place) { Me.transform.position = place; Frames(2); }
+
+    public static void Lobby()
     {
         Launch();
         Do("click Start");
-        Until(() => PhotonNetwork.insideLobby);
+        Until(() => Scene == "Lobby" && PhotonNetwork.insideLobby);
+    }
+
+    /// <summary>This player makes the room and is its master.</summary>
+    public static void Alone(string room)
+    {
+        Lobby();
         Do("type RoomName " + room, "click Join");
-        Until(() => Scene == "Room for 4" && GameManager.Instance != null && GameManager.Instance.player != null);
+        Until(() => Scene == "Room for 4" && GameManager.Instance != null && Me != null);
+    }
+
+    /// <summary>The peer joins this player's room; both wait for GO.</summary>
+    public static Peer Match(string room, Action beforePeer = null)
+    {
+        Alone(room);
+        beforePeer?.Invoke();
         Peer peer = new Peer();
-        peer.Do("type PlayerName " + peerName, "click Start", "wait 1", "type RoomName " + room, "click Join");
+        peer.Do("type PlayerName Bob", "click Start", "wait 1", "type RoomName " + room, "click Join");
         Until(() => GameManager.Instance.timerStarted);
         peer.WaitFor("\"GO\"");
         return peer;
