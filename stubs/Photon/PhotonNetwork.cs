@@ -189,7 +189,6 @@ public static class PhotonNetwork
             case "joinedLobby":
                 insideLobby = true;
                 roomList = Rooms(m);
-                Callback("OnJoinedLobby");
                 break;
             case "rooms":
                 roomList = Rooms(m);

@@ -7,7 +7,7 @@ using System.Reflection;
 using UnityEngine;
 
 public enum PhotonTargets { All, Others, MasterClient }
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+public enum PhotonLogLevel { ErrorsOnly }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -21,7 +21,6 @@ public class PhotonPlayer
 {
     public int ID { get; internal set; }
     public string name { get; set; } = "";
-    public override string ToString() { return "#" + ID + " '" + name + "'"; }
 }
 
 public class RoomInfo

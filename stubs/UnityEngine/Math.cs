@@ -108,9 +108,8 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 normal;
         public float distance;
-        public Collider collider;
     }
 
     public static class Mathf
@@ -126,7 +125,6 @@ namespace UnityEngine
         static readonly System.Random random = new System.Random();
         /// <summary>The maximum is left out.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 
     public struct Color

@@ -14,13 +14,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool useGravity = true;
-        public bool isKinematic;
-        public float mass = 1;
         public RigidbodyConstraints constraints;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public void AddForce(Vector3 force) { velocity = velocity + force / mass * Time.deltaTime; }
+        /// <summary>A force on a body of mass 1, for one step.</summary>
+        public void AddForce(Vector3 force) { velocity = velocity + force * Time.deltaTime; }
     }
 
     public class Collider : Component
@@ -76,9 +74,9 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic))
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
-                if (body.useGravity) body.velocity = body.velocity + gravity * Time.deltaTime;
+                body.velocity = body.velocity + gravity * Time.deltaTime;
                 Vector3 p = body.position + body.velocity * Time.deltaTime;
                 // The floor holds up the lowest solid collider of the body.
                 Collider feet = body.GetComponentsInChildren<Collider>().FirstOrDefault(c => !c.isTrigger && c.enabled);
@@ -142,7 +140,7 @@ namespace UnityEngine
             if (ray.direction.y < 0 && ray.origin.y - radius >= 0)
             {
                 float d = (ray.origin.y - radius) / -ray.direction.y;
-                if (d <= maxDistance) hit = new RaycastHit { distance = d, point = ray.origin + ray.direction * d, normal = Vector3.up };
+                if (d <= maxDistance) hit = new RaycastHit { distance = d, normal = Vector3.up };
             }
             foreach (Collider c in Active().Where(c => !(c.isTrigger && triggers == QueryTriggerInteraction.Ignore)))
             {
@@ -165,7 +163,7 @@ namespace UnityEngine
                     miss = near > far;
                 }
                 if (!miss && !inside && near < hit.distance)
-                    hit = new RaycastHit { distance = near, point = ray.origin + ray.direction * near, normal = -ray.direction, collider = c };
+                    hit = new RaycastHit { distance = near, normal = -ray.direction };
             }
             return hit.distance <= maxDistance;
         }
@@ -184,7 +182,6 @@ namespace UnityEngine
         public bool applyRootMotion;
 
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
 
         /// <summary>Moves the value towards its target, most of the way in dampTime seconds.</summary>
         public void SetFloat(string name, float value, float dampTime, float deltaTime)

@@ -61,15 +61,15 @@ namespace UnityEngine.UI
     public class Slider : MonoBehaviour
     {
         float current;
-        public float minValue = 0, maxValue = 1;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
+        /// <summary>From 0 to 1.</summary>
         public float value
         {
             get { return current; }
             set
             {
-                value = Mathf.Clamp(value, minValue, maxValue);
+                value = Mathf.Clamp(value, 0, 1);
                 if (current == value) return;
                 current = value;
                 onValueChanged.Invoke(value);
