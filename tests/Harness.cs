@@ -112,7 +112,7 @@ static class Game
         Alone(room);
         beforePeer?.Invoke();
         Peer peer = new Peer();
-        peer.Do("type PlayerName Bob", "click Start", "wait 1", "type RoomName " + room, "click Join");
+        peer.Join(room);
         Until(() => GameManager.Instance.timerStarted);
         peer.WaitFor("\"GO\"");
         return peer;
@@ -127,6 +127,14 @@ sealed class Peer : IDisposable
     public Peer(string data = null) { process = Game.Start("Example.dll", "", data ?? Game.NewFolder()); }
 
     public void Do(params string[] commands) { foreach (string c in commands) process.StandardInput.WriteLine(c); }
+
+    /// <summary>As Bob, joins the room once the lobby lists it.</summary>
+    public void Join(string room)
+    {
+        Do("type PlayerName Bob", "click Start");
+        WaitFor("'" + room + "'");
+        Do("type RoomName " + room, "click Join");
+    }
 
     public string Show()
     {

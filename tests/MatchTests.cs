@@ -21,7 +21,7 @@ public class MatchTests
         Assert.Equal("Waiting for the other player", Game.Text("Waiting"));
 
         using Peer peer = new Peer();
-        peer.Do("type PlayerName Bob", "click Start", "wait 1", "type RoomName j7", "click Join");
+        peer.Join("j7");
         List<string> seen = new List<string>();
         Game.Until(() =>
         {
