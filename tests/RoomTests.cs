@@ -114,8 +114,9 @@ public class RoomTests
         Game.Frames(10);
         Assert.True(effect == null);
 
-        Game.Teleport(GameObject.Find("Crate1").transform.position);
-        Assert.Null(GameObject.Find("Crate1"));
+        GameObject crate = GameObject.FindGameObjectsWithTag("Pickup").First(c => c.GetComponent<randomPickupCreate>().currentEffect == randomPickupCreate.crateEffect.none);
+        Game.Teleport(crate.transform.position);
+        Assert.True(crate == null);
 
         Transform trap = GameObject.Find("Geyser").transform;
         trap.position = new Vector3(2.6f, 5, -6.4f);
