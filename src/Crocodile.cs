@@ -15,7 +15,7 @@ public class Crocodile : Trap
     {
         // Spawns the swing for all clients, then asks every client to run NetworkDestroy with this
         // trap's view ID.
-        PhotonNetwork.Instantiate(crocodileSwingPrefab.name, transform.localPosition, transform.rotation, 0);
+        PhotonNetwork.Instantiate(crocodileSwingPrefab.name, transform.position, transform.rotation, 0);
 
         PhotonView view = photonView;
         view.RPC("NetworkDestroy", PhotonTargets.All, view.viewID);

@@ -26,7 +26,7 @@ public class CrocodileSwing : MonoBehaviour
                 // The death camera sits two units back on z from the swing.
                 spawnPosition.z = spawnPosition.z - 2;
               
-                PhotonNetwork.Instantiate(crocodileEatCatPrefab.name, transform.localPosition, transform.parent.transform.rotation, 0);
+                PhotonNetwork.Instantiate(crocodileEatCatPrefab.name, transform.position, transform.parent.transform.rotation, 0);
                 Instantiate(cameraView, spawnPosition, GameManager.Instance.player.transform.rotation);
 
                 GameManager.Instance.player.GetComponent<ThirdPersonUserControl>().onDeath();

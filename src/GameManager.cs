@@ -171,7 +171,10 @@ public class GameManager : Photon.PunBehaviour
             int players = GameObject.FindGameObjectsWithTag("Player").Length;
             // ThirdPersonCharacter.Start copies initialMoveSpeed into moveSpeed after the freeze
             // in Start. It is zeroed every frame until both players have arrived.
-            Instance.player.GetComponent<ThirdPersonCharacter>().moveSpeed = 0;
+            if (player != null)
+            {
+                Instance.player.GetComponent<ThirdPersonCharacter>().moveSpeed = 0;
+            }
             if (players > 1)
             {
                 GameObject waiting = GameObject.FindGameObjectWithTag("Waiting");

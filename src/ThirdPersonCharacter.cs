@@ -289,7 +289,7 @@ public class ThirdPersonCharacter : Photon.MonoBehaviour
             if (backwards)
             {
                 Debug.Log("here?");
-                rot *= -1;
+                rot = (360 - rot) % 360;
             }
             
             // Fraction through the current 90 degree quadrant. At 30 degrees, angle is 0.33 and

@@ -194,14 +194,13 @@ public class ThirdPersonUserControl: Photon.MonoBehaviour
             float h = CrossPlatformInputManager.GetAxis("Horizontal");
             float v = CrossPlatformInputManager.GetAxis("Vertical");
             bool crouch = false;
-            // Steering is halved, so full right gives 0.5. The inverted branch re-reads the raw
-            // axes, so inverted full right gives -1.
+            // Steering is halved, so full right gives 0.5, and inverted full right gives -0.5.
             h = h * 0.5f;
 
             if (invertedControls)
             {
 
-                h = CrossPlatformInputManager.GetAxis("Horizontal") * -1;
+                h = h * -1;
                 v = CrossPlatformInputManager.GetAxis("Vertical") * -1;
 
             }

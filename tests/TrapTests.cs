@@ -59,10 +59,11 @@ public class TrapTests
         Assert.Equal(body.transform.position, Game.Clone("Geyser").transform.position);
         Assert.Equal("geiser", Sound);
 
+        Vector3 crocodile = GameObject.Find("Crocodile").transform.position;
         Game.Teleport(At("Crocodile"));
         Assert.Null(GameObject.Find("Crocodile"));
         Assert.Null(Game.Clone("CrocodileSwing"));
-        Assert.NotNull(Game.Clone("CrocodileEatCat"));
+        Assert.Equal(crocodile, Game.Clone("CrocodileEatCat").transform.position);
         Assert.NotNull(Game.Clone("DeathCamera"));
         Assert.True(body.dieded);
     }
