@@ -50,8 +50,6 @@ public class GameManager : Photon.PunBehaviour
     public GameObject soundEffects;
     public Transform thirdPerson;
 
-    static Dictionary<string, int> o;
-
     #region UNITY
 
     void Start()
@@ -165,7 +163,6 @@ public class GameManager : Photon.PunBehaviour
     void Update()
     {
 
-        bool tt = true;
         if (!twoPlayers)
         {
             int players = GameObject.FindGameObjectsWithTag("Player").Length;
@@ -189,7 +186,7 @@ public class GameManager : Photon.PunBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             // Escape toggles the pause overlay and always closes settings.
-            overlay.SetActive(!(overlay.activeSelf == tt));
+            overlay.SetActive(!overlay.activeSelf);
 
             closeSettings();
         }
@@ -273,8 +270,7 @@ public class GameManager : Photon.PunBehaviour
 
     public void ToggleVolume()
     {
-        bool tt = true;
-        AudioListener.pause = (!((AudioListener.pause == tt)));
+        AudioListener.pause = !AudioListener.pause;
     }
 
     public void onDeath(int id)
