@@ -104,9 +104,9 @@ public class ThirdPersonCharacter : Photon.MonoBehaviour
             rot.y -= 180;
             transform.rotation = Quaternion.Euler(rot);
 
-            float tt = Input.GetAxis("Horizontal");
-            tt = Mathf.Clamp(tt, -1, 1);
-            transform.Rotate(0f, tt, 0f);
+            float horizontal = Input.GetAxis("Horizontal");
+            horizontal = Mathf.Clamp(horizontal, -1, 1);
+            transform.Rotate(0f, horizontal, 0f);
             backwards = true;
         }
 
