@@ -17,7 +17,6 @@ public class Crocodile : Trap
         // trap's view ID.
         PhotonNetwork.Instantiate(crocodileSwingPrefab.name, transform.position, transform.rotation, 0);
 
-        PhotonView view = photonView;
-        view.RPC("NetworkDestroy", PhotonTargets.All, view.viewID);
+        photonView.RPC("NetworkDestroy", PhotonTargets.All, photonView.viewID);
     }
 }
