@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class SoundEffectControl : MonoBehaviour {
@@ -36,23 +35,22 @@ public class SoundEffectControl : MonoBehaviour {
 
     void loadSoundEffects()
     {
-        AudioClip[] test = Resources.LoadAll<AudioClip>("Audio/SoundEffects");
-        foreach (var i in test)
+        AudioClip[] clips = Resources.LoadAll<AudioClip>("Audio/SoundEffects");
+        foreach (var clip in clips)
         {
             // Loaded clips are appended to any set in the inspector.
-            SoundEffectsClips.Add(i);
+            SoundEffectsClips.Add(clip);
         }
-        test = null;
     }
 
     public void playAudio(string audioName)
     {
-        foreach (var i in SoundEffectsClips)
+        foreach (var clip in SoundEffectsClips)
         {
             // If names repeat, the last match is the one left playing.
-            if (i.name == audioName)
+            if (clip.name == audioName)
             {
-                soundEffects.clip = i;
+                soundEffects.clip = clip;
                 soundEffects.Play();
             }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -37,22 +36,21 @@ public class musicControl : MonoBehaviour
     }
 
     void loadMusicNumbers() {
-        AudioClip[] test = Resources.LoadAll<AudioClip>("Audio/Music");
-        foreach (var i in test)
+        AudioClip[] clips = Resources.LoadAll<AudioClip>("Audio/Music");
+        foreach (var clip in clips)
         {
-            musicNumbers.Add(i);
+            musicNumbers.Add(clip);
         }
-        test = null;
     }
 
     public void playAudio(string audioName)
     {
-        foreach (var i in musicNumbers)
+        foreach (var clip in musicNumbers)
         {
             // If names repeat, the last match is the one left playing.
-            if (i.name == audioName)
+            if (clip.name == audioName)
             {
-                music.clip = i;
+                music.clip = clip;
                 music.Play();
             }
         }
